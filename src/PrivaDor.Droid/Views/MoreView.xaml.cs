@@ -1,0 +1,179 @@
+using System;
+using PrivaDor.CommonHelper;
+using PrivaDor.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using PrivaDor.Utilities;
+
+namespace PrivaDor.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MoreView : ContentView
+    {
+        MainPageViewModel viewModel;
+        bool isOnline = true;
+        public MoreView()
+        {
+            InitializeComponent();
+            BuildVersionNumber.Text = App.AppVersion.ToString();
+        }
+        
+        void WhoweareTapped(object sender, EventArgs e)
+        {
+            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
+            if (!isOnline)
+            {
+                MessagingCenter.Send("Y", "ShowOffLineScreen");
+                leadingPage.menuGrid.IsVisible = false;
+                return;
+            }
+            TranslateTo(-App.ScreenWidth, TranslationY, 250);
+            CallWebViewNativeMethod(Constants.WhoweareUrl);
+        }
+        void FindaTORMENEXTapped(object sender, EventArgs e)
+        {
+            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
+            if (!isOnline)
+            {
+                MessagingCenter.Send("Y", "ShowOffLineScreen");
+                leadingPage.menuGrid.IsVisible = false;
+                return;
+            }
+            TranslateTo(-App.ScreenWidth, TranslationY, 250);
+            CallWebViewNativeMethod(Constants.FindaTORMENEXUrl);
+        }
+        void CareersTapped(object sender, EventArgs e)
+        {
+            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
+            if (!isOnline)
+            {
+                MessagingCenter.Send("Y", "ShowOffLineScreen");
+                leadingPage.menuGrid.IsVisible = false;
+                return;
+            }
+            TranslateTo(-App.ScreenWidth, TranslationY, 250);
+            CallWebViewNativeMethod(Constants.CareersMenuUrl);
+        }
+        void FranchisingTapped(object sender, EventArgs e)
+        {
+            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
+            if (!isOnline)
+            {
+                MessagingCenter.Send("Y", "ShowOffLineScreen");
+                leadingPage.menuGrid.IsVisible = false;
+                return;
+            }
+            TranslateTo(-App.ScreenWidth, TranslationY, 250);
+            CallWebViewNativeMethod(Constants.FranchisingUrl);
+        }
+        void PartyPackageTapped(object sender, EventArgs e)
+        {
+            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
+            if (!isOnline)
+            {
+                MessagingCenter.Send("Y", "ShowOffLineScreen");
+                leadingPage.menuGrid.IsVisible = false;
+                return;
+            }
+            TranslateTo(-App.ScreenWidth, TranslationY, 250);
+            CallWebViewNativeMethod(Constants.PartyPackageUrl);
+        }
+        void SendFeedbackTapped(object sender, EventArgs e)
+        {
+            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
+            if (!isOnline)
+            {
+                MessagingCenter.Send("Y", "ShowOffLineScreen");
+                leadingPage.menuGrid.IsVisible = false;
+                return;
+            }
+            TranslateTo(-App.ScreenWidth, TranslationY, 250);
+            CallWebViewNativeMethod(Constants.SendFeedbackUrl);
+        }
+        void FaqTapped(object sender, EventArgs e)
+        {
+            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
+            if (!isOnline)
+            {
+                MessagingCenter.Send("Y", "ShowOffLineScreen");
+                leadingPage.menuGrid.IsVisible = false;
+                return;
+            }
+            TranslateTo(-App.ScreenWidth, TranslationY, 250);
+            CallWebViewNativeMethod(Constants.faQurl);
+        }
+        void DisclaimerTapped(object sender, EventArgs e)
+        {
+            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
+            if (!isOnline)
+            {
+                MessagingCenter.Send("Y", "ShowOffLineScreen");
+                leadingPage.menuGrid.IsVisible = false;
+                return;
+            }
+            TranslateTo(-App.ScreenWidth, TranslationY, 250);
+            CallWebViewNativeMethod(Constants.DisclaimerUrl);
+        }
+        void TermsTapped(object sender, EventArgs e)
+        {
+            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
+            if (!isOnline)
+            {
+                MessagingCenter.Send("Y", "ShowOffLineScreen");
+                leadingPage.menuGrid.IsVisible = false;
+                return;
+            }
+            TranslateTo(-App.ScreenWidth, TranslationY, 250);
+            CallWebViewNativeMethod(Constants.TermsAndConditionsUrl);
+        }
+        void PrivacyPolicyTapped(object sender, EventArgs e)
+        {
+            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
+            if (!isOnline)
+            {
+                MessagingCenter.Send("Y", "ShowOffLineScreen");
+                leadingPage.menuGrid.IsVisible = false;
+                return;
+            }
+            TranslateTo(-App.ScreenWidth, TranslationY, 250);
+            CallWebViewNativeMethod(Constants.PrivacyPolicyMenuUrl);
+        }
+
+        public void CallWebViewNativeMethod(string url)
+        {
+            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            if (url.ToLower().Contains("http"))
+            {
+                if (App.IsLinkFromPushNotification)
+                {
+                    leadingPage.webVw.Uri = url;
+                    MessagingCenter.Send("N", "ShowOffLineScreen");
+                }
+                else
+                {
+                    leadingPage.webVw.CallNativeMethod(url);
+                }
+
+            }
+            leadingPage.moreGrid.IsVisible = false;
+        }
+
+        public void ClearCache()
+        {
+            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            leadingPage.webVw.CallNativeMethod("ClearCache");
+            leadingPage.moreGrid.IsVisible = false;
+        }
+
+    }
+}

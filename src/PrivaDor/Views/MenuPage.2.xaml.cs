@@ -1,0 +1,93 @@
+using PrivaDor.CommonHelper;
+using PrivaDor.Utilities;
+using PrivaDor.ViewModels;
+using System;
+using Xamarin.Forms;
+
+namespace PrivaDor.Views
+{
+    public partial class MenuPage : ContentView
+    {
+        //Tapped Events
+        void TORMENEXDeliveriesOnUberTapped(object sender, EventArgs e)
+        {
+            isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
+            if (!isOnline)
+            {
+                var landingPage = Application.Current.MainPage as NavigationPage;
+                var secondContentPage = landingPage.CurrentPage as LandingPage;
+                MessagingCenter.Send("Y", "ShowOffLineScreen");
+                secondContentPage.menuGrid.IsVisible = false;
+                return;
+            }
+
+            if (!string.IsNullOrEmpty(Constants.AboutTORMENEXUrl))
+            {
+                this.TranslateTo(-App.ScreenWidth, TranslationY, 250);
+                CallWebViewNativeMethod(Constants.AboutTORMENEXUrl);
+            }
+        }
+
+        void EatsAndMrDFoodTapped(object sender, EventArgs e)
+        {
+            isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
+            if (!isOnline)
+            {
+                var landingPage = Application.Current.MainPage as NavigationPage;
+                var secondContentPage = landingPage.CurrentPage as LandingPage;
+                MessagingCenter.Send("Y", "ShowOffLineScreen");
+                secondContentPage.menuGrid.IsVisible = false;
+                return;
+            }
+
+            if (!string.IsNullOrEmpty(Constants.AboutTORMENEXUrl))
+            {
+                this.TranslateTo(-App.ScreenWidth, TranslationY, 250);
+                CallWebViewNativeMethod(Constants.AboutTORMENEXUrl);
+            }
+        }
+
+        void OnBlackImageTapped(object sender, EventArgs e)
+        {
+            viewModel.MenuBackgroundColorSrc = "";
+            BindingContext = viewModel;
+            this.TranslateTo(-App.ScreenWidth, TranslationY, 250);
+        }
+
+        public void CallWebViewNativeMethod(string url)
+        {
+            var landingPage = Application.Current.MainPage as NavigationPage;
+            var secondContentPage = landingPage.CurrentPage as LandingPage;
+
+            if (url.ToLower().Contains("http"))
+            {
+                secondContentPage.webVw.CallNativeMethod(url);
+            }
+            else
+            {
+                if (url.Contains(Constants.SignOutUrl))
+                {
+                    byte[] data = Utility.getDeviceInfo();
+                    url = $"{url}/{"?appurl="}{Convert.ToBase64String(data)}";
+                }
+                secondContentPage.webVw.CallNativeMethod($"{Constants.LandingPageUrl}{url}");
+
+                if (url.Contains(Constants.SignOutUrl))
+                {
+                    secondContentPage.webVw.CallNativeMethod("ClearCache");
+                }
+                
+            }
+            
+            secondContentPage.menuGrid.IsVisible = false;
+        }
+
+        public void ClearCache()
+        {
+            var landingPage = Application.Current.MainPage as NavigationPage;
+            var secondContentPage = landingPage.CurrentPage as LandingPage;
+            secondContentPage.webVw.CallNativeMethod("ClearCache");
+            secondContentPage.menuGrid.IsVisible = false;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace PrivaDor.DAL.SQLlite
+{
+    public class SQLite
+    {
+        public SQLite()
+        {
+        }
+    }
+}
