@@ -5,6 +5,22 @@ namespace PrivaDor.Views {
 
     public partial class MenuPage : ContentView {
 
+        private Grid TopGrid;
+        private Image BlackImage;
+        private Grid RootGrid;
+        private Label GuestNameLbl;
+        private Label MyAccountLbl;
+        private Label OrderTrackerLbl;
+        private ScrollView MenuScrollView;
+        private Label OurStoryLbl;
+        private Image OurStoryToggleImg;
+        private Label ContactLbl;
+        private Image ConatctToggleImg;
+        private Label OurRestaurantLbl;
+        private Image OurRestaurantToggleImg;
+        private Label CommunityInvolvementLbl;
+        private Image CommunityInvolvementToggleImg;
+
         private void InitializeComponent() {
             TopGrid = new Grid { HorizontalOptions = LayoutOptions.FillAndExpand };
             TopGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = Star(85) });

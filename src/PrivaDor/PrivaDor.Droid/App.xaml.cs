@@ -141,7 +141,7 @@ namespace PrivaDor
                 }
             }
 
-            PushTokenData pushTokenData = Utility.FetchFireBaseDetails();
+            AuthTokenPostRequest pushTokenData = Utility.FetchFireBaseDetails();
             if (pushTokenData != null)
             {
                 string token = pushTokenData.firebaseRegistrationId; 

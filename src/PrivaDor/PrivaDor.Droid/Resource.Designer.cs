@@ -6,6 +6,24 @@ namespace PrivaDor.Droid {
         static Resource() {
             global::Android.Runtime.ResourceIdManager.UpdateIdValues();
         }
+        
+        public partial class Id {
+            
+            // aapt resource value: 0x7F0800B4
+            public const int simpleRatingBar = 2131230900;
+        }
+        
+        public partial class Layout {
+            
+            // aapt resource value: 0x7F0B001C
+            public const int rating_dialog = 2131427356;
+            
+            // aapt resource value: 0x7F0B0020
+            public const int Tabbar = 2131427360;
+            
+            // aapt resource value: 0x7F0B0021
+            public const int Toolbar = 2131427361;
+        }
     }
 }
 

@@ -54,6 +54,13 @@ namespace PrivaDor.Views
 				moreGrid.IsVisible = false;
 				moreGrid.TranslationX = -App.ScreenWidth;
 
+				menuGrid = new MenuPage();
+				RootGrid.Children.Add(menuGrid);
+				Grid.SetRow(menuGrid, 0);
+
+				menuGrid.IsVisible = false;
+				menuGrid.TranslationX = -App.ScreenWidth;
+
 			});
 
 			SubscribeForAction();
@@ -121,7 +128,7 @@ namespace PrivaDor.Views
 								var IsSignout = (bool)value.Value;
 								Utility.SaveTextAsync("--SharingPage.xaml.cs Constants.JsResponse.SignOut--" + IsSignout + "--" + Utility.ConvertToLocaleDateTimeWithMilliseconds(DateTime.Now).ToString());
 
-								MessagingCenter.Send<string>("true", "IsSignedOut");
+								MessagingCenter.Send<string>("Y", "IsSignedOut");
 							}
 						}
 						else if (data.Contains("UserId"))
@@ -958,7 +965,7 @@ namespace PrivaDor.Views
 			}
 		}
 
-		private async Task MenuClicked(object sender, EventArgs e)
+		private async void MenuClicked(object sender, EventArgs e)
 		{
 			vm.SetMenuDetails();
 			vm.CollapseMenu();

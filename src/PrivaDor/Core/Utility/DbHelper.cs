@@ -5,6 +5,7 @@ using PrivaDor.DAL.SQLlite;
 
 using SQLite;
 
+[assembly: Xamarin.Forms.Dependency(typeof(PrivaDor.Droid.Utility.DbHelper))]
 namespace PrivaDor.Droid.Utility
 {
     public class DbHelper : IDbHelper

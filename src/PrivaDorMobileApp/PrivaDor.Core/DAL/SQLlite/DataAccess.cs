@@ -52,6 +52,7 @@ namespace PrivaDor.DAL.SQLlite
 
             if (usr != null && usr.Count > 0)
             {               
+                user.Id = usr[0].Id;
                 dbConn.Update(user);
             }
             else
@@ -66,6 +67,7 @@ namespace PrivaDor.DAL.SQLlite
 
             if (usr != null && usr.Count > 0)
             {               
+                fireBaseDetail.Id = usr[0].Id;
                 dbConn.Update(fireBaseDetail);
             }
             else
@@ -100,6 +102,7 @@ namespace PrivaDor.DAL.SQLlite
 
             if (notify != null && notify.Count > 0)
             {
+                isAllowed.Id = notify[0].Id;
                 dbConn.Update(isAllowed);
             }
             else

@@ -456,6 +456,12 @@ namespace PrivaDor.Droid
                     var stuff = data.GetStringExtra("result");
                 }
             }
+            else if (requestCode == FILECHOOSER_RESULTCODE && UploadMessage != null)
+            {
+                Uri result = resultCode == Result.Ok ? data?.Data ?? mCapturedImageURI : null;
+                UploadMessage.OnReceiveValue(result == null ? null : new Uri[] { result });
+                UploadMessage = null;
+            }
         }
         #endregion
 

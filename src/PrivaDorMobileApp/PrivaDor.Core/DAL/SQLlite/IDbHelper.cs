@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace PrivaDor.DAL.SQLlite
+{
+    public interface IDbHelper
+    {
+        SQLiteConnection GetConnection();
+    }
+}

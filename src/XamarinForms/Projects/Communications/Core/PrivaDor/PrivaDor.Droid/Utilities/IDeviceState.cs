@@ -1,0 +1,7 @@
+namespace PrivaDor.Utilities
+{
+    public interface IDeviceState
+    {
+        bool isNetworkReachable();
+    }
+}

@@ -1,0 +1,7 @@
+namespace PrivaDor.Utilities
+{
+    public interface IDeviceVersion
+    {
+        bool isVersionBelowAndroidM();
+    }
+}
