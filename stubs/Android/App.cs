@@ -1,7 +1,6 @@
 // Stand-in for Android.App and Android.Content of Mono.Android: what an activity and a context do on the device, dialogs, receivers, preferences and the manifest attributes.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
@@ -71,11 +70,9 @@ namespace Android.App
 		public void Show()
 		{
 			shown = new Dialog { Title = title, Message = message };
-			for (int i = 0; i < buttons.Count; i++)
+			foreach (var button in buttons)
 			{
-				var button = buttons[i];
-				var which = -1 - i;
-				shown.Buttons.Add(new KeyValuePair<string, Action>(button.Key, () => button.Value?.Invoke(this, new DialogClickEventArgs(which))));
+				shown.Buttons.Add(new KeyValuePair<string, Action>(button.Key, () => button.Value?.Invoke(this, new DialogClickEventArgs())));
 			}
 			if (view?.Find(v => v is Android.Widget.RatingBar) is Android.Widget.RatingBar bar) shown.Rate = stars => bar.UserRates(stars);
 			Phone.Show(shown);
@@ -114,8 +111,10 @@ namespace Android.App
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class IntentFilterAttribute : Attribute
 	{
-		public IntentFilterAttribute(string[] actions) { Actions = actions; }
-		public string[] Actions { get; }
+		public IntentFilterAttribute(string[] actions)
+		{
+		}
+
 		public bool AutoVerify { get; set; }
 		public string DataScheme { get; set; }
 		public string DataHost { get; set; }
@@ -188,8 +187,9 @@ namespace Android.Content
 
 	public class DialogClickEventArgs : EventArgs
 	{
-		internal DialogClickEventArgs(int which) { Which = which; }
-		public int Which { get; }
+		internal DialogClickEventArgs()
+		{
+		}
 	}
 
 	public interface ISharedPreferences
@@ -220,13 +220,11 @@ namespace Android.Content.PM
 
 	public enum LaunchMode
 	{
-		Multiple = 0,
 		SingleTop = 1,
 	}
 
 	public enum ScreenOrientation
 	{
-		Unspecified = -1,
 		Portrait = 1,
 	}
 
@@ -250,7 +248,6 @@ namespace Android.Content.PM
 
 	public class PackageInfo : Java.Lang.Object
 	{
-		public string PackageName { get; internal set; }
 		public string VersionName { get; internal set; }
 	}
 
@@ -260,7 +257,7 @@ namespace Android.Content.PM
 		public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
 		{
 			if (packageName == null || packageName != Droid.Manifest("package")) throw new NameNotFoundException(packageName);
-			return new PackageInfo { PackageName = packageName, VersionName = Droid.Manifest("versionName") };
+			return new PackageInfo { VersionName = Droid.Manifest("versionName") };
 		}
 
 		public class NameNotFoundException : Java.Lang.Exception

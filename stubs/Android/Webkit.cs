@@ -107,22 +107,17 @@ namespace Android.Webkit
 
 		public enum RenderPriority
 		{
-			Normal,
 			High,
-			Low,
 		}
 
 		public enum LayoutAlgorithm
 		{
-			Normal,
-			SingleColumn,
 			NarrowColumns,
 		}
 	}
 
 	public enum CacheModes
 	{
-		Default = -1,
 		NoCache = 2,
 	}
 

@@ -10,6 +10,7 @@ namespace Java.IO
 		public File(File parent, string child) { path = parent.path + Separator + child; }
 
 		public string AbsolutePath => path;
+		public string Path => path;
 		string Local => System.IO.Path.Combine(Stubs.Phone.DataDir ?? "", path.TrimStart('/'));
 		public bool Exists() => System.IO.Directory.Exists(Local) || System.IO.File.Exists(Local);
 		public bool Mkdirs() { System.IO.Directory.CreateDirectory(Local); return true; }

@@ -40,8 +40,6 @@ namespace Java.Lang
 			if (Fields.TryGetValue(name, out var field)) return field;
 			throw new Exception("java.lang.NoSuchFieldException: " + name);
 		}
-
-		public override string ToString() => "class " + Name;
 	}
 
 	public sealed class Integer : Object
