@@ -968,6 +968,7 @@ namespace PrivaDor.Views
 		private async void MenuClicked(object sender, EventArgs e)
 		{
 			vm.SetMenuDetails();
+			vm.GetUserAuthToken();
 			vm.CollapseMenu();
 			menuGrid.IsVisible = true;
 			vm.MenuBackgroundColorSrc = "blackbg";
