@@ -44,7 +44,7 @@ namespace Stubs
 		public static void Start(string dataDir, bool fresh)
 		{
 			if (fresh && System.IO.Directory.Exists(dataDir)) System.IO.Directory.Delete(dataDir, true);
-			System.IO.Directory.CreateDirectory(dataDir);
+			System.IO.Directory.CreateDirectory(System.IO.Path.Combine(dataDir, "Documents"));
 			DataDir = dataDir;
 			Environment.SetEnvironmentVariable("HOME", dataDir);
 			lock (gate) queue.Clear();

@@ -151,7 +151,7 @@ namespace PrivaDor.Tests
 			Do(() => Phone.PageMessage(Message("UserName", "Ana")));
 			Do(() => Phone.Tap("SideMenuIcon"));
 			Assert.Equal("Ana!", ((Label)Phone.Find("GuestNameLbl")).Text);
-			Do(() => Phone.Tap("SIGN IN"));
+			Do(() => Phone.Tap("MY ACCOUNT"));
 			Assert.True(Logged("cookies cleared"));
 			Assert.StartsWith("https://orders.example/logout/?appurl=", Url);
 			Assert.Null(App.LoggedInUser);

@@ -1166,7 +1166,8 @@ namespace PrivaDor.Views
 					vm.CartFooterLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
 					vm.AccountLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
 					vm.MoreLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
-					topvalue = Convert.ToString(App.stack_NavStack.Peek());
+					if (topvalue == "")
+						topvalue = Convert.ToString(App.stack_NavStack.Peek());
 				}
 
 				BindingContext = vm;
