@@ -79,8 +79,7 @@ namespace Stubs.Api
 
 		public void Dispose()
 		{
-			listener.Stop();
-			listener.Close();
+			if (listener.IsListening) listener.Close();
 		}
 	}
 }
