@@ -1,4 +1,4 @@
-// Stand-in for the TORMENEX API: HTTP on 127.0.0.1 for the app's two calls, the version check and the device-token registration.
+// Stand-in for the TORMENEX API: HTTP on 127.0.0.1 for the app's two calls, the version check and the device-token registration; while the device is offline its calls fail (503).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,7 +51,12 @@ namespace Stubs.Api
 			var request = context.Request;
 			int status = 200;
 			string body;
-			if (request.HttpMethod == "GET" && request.Url.AbsolutePath == "/api/version")
+			if (!Phone.NetworkOn)
+			{
+				status = 503;
+				body = "{\"error\":\"the device is offline\"}";
+			}
+			else if (request.HttpMethod == "GET" && request.Url.AbsolutePath == "/api/version")
 			{
 				body = "{\"OS_Type\":\"" + request.QueryString["osType"] + "\",\"Version\":\"" + LatestVersion + "\"}";
 			}
