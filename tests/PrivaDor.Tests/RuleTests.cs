@@ -59,11 +59,12 @@ namespace PrivaDor.Tests
 		{
 			Started();
 			var manager = DependencyProvider.Instance.GetMenuManager;
+			int errors = Phone.Log.Count(l => l.StartsWith("crashlytics: "));
 			Assert.Null(await manager.GetVersionFromService(Api.BaseUrl + "/api/unknown"));
-			Assert.Equal(1, Phone.Log.Count(l => l.StartsWith("crashlytics: ")));
+			Assert.Equal(errors + 1, Phone.Log.Count(l => l.StartsWith("crashlytics: ")));
 			Api.Dispose();
 			await manager.SendTokenDataToService("token-1");
-			Assert.Equal(2, Phone.Log.Count(l => l.StartsWith("crashlytics: ")));
+			Assert.Equal(errors + 2, Phone.Log.Count(l => l.StartsWith("crashlytics: ")));
 		}
 
 		[Fact]
