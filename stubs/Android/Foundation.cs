@@ -89,8 +89,6 @@ namespace Android.Content
 	public enum ActivityFlags
 	{
 		NewTask = 0x10000000,
-		SingleTop = 0x20000000,
-		ClearTop = 0x04000000,
 	}
 
 	public class IntentSender : Java.Lang.Object
@@ -107,7 +105,6 @@ namespace Android.App
 	{
 		Canceled = 0,
 		Ok = -1,
-		FirstUser = 1,
 	}
 
 	public partial class Activity : Android.Content.Context
