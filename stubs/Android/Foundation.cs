@@ -57,7 +57,7 @@ namespace Android.Content
 		public Android.Net.Uri Data { get; set; }
 		public string Type { get; private set; }
 		public ActivityFlags Flags { get; private set; }
-		public readonly List<string> Categories = new List<string>();
+		internal readonly List<string> Categories = new List<string>();
 		public Android.OS.Bundle Extras { get; private set; }
 
 		public Intent PutExtra(string name, string value) => Put(name, value);
