@@ -87,7 +87,9 @@ static class Program
 		if (Phone.PermissionPrompt != null) Console.WriteLine("permission prompt (grant or deny)");
 		if (Phone.CurrentPage is not LandingPage page) return;
 		string State(string what, Element e) => what + ": " + (e != null && Phone.Shown(e) ? "shown" : "hidden");
-		Console.WriteLine(State("offline page", page.FindByName<Element>("OffLineMessage")));
+		string Offline(string what, Element e) => State(what, e) + (Phone.Shown(e) ? " (" + e.FindByName<Label>("NetwrkMsgLbl").Text + ")" : "");
+		Console.WriteLine(Offline("offline page", page.FindByName<Element>("OffLineMessage")));
+		Console.WriteLine(Offline("offline menu page", page.FindByName<Element>("OffLineMenuMessage")));
 		Console.WriteLine(State("loader", page.FindByName<Element>("LoadingScreen")));
 		Console.WriteLine(State("update popup", page.FindByName<Element>("PopupForceUpdate")));
 		Console.WriteLine(State("more view", page.moreGrid));

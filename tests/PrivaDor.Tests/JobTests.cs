@@ -156,6 +156,12 @@ namespace PrivaDor.Tests
 			Assert.StartsWith("https://orders.example/logout/?appurl=", Url);
 			Assert.Null(App.LoggedInUser);
 			Assert.Empty(App.DAUtil.RetrieveUserDetails());
+
+			Do(() => Phone.SetNetwork(false));
+			Do(() => Phone.Tap("SideMenuIcon"));
+			Do(() => Phone.Tap("Our Menu"));
+			Assert.NotNull(Phone.Find("OffLineMenuMessage"));
+			Assert.False(Phone.Shown(Page.webVw));
 		}
 
 		[Fact]
