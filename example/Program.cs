@@ -86,10 +86,10 @@ static class Program
 		foreach (var dialog in Phone.Dialogs) Console.WriteLine(dialog);
 		if (Phone.PermissionPrompt != null) Console.WriteLine("permission prompt (grant or deny)");
 		if (Phone.CurrentPage is not LandingPage page) return;
-		string State(string what, Element e) => what + ": " + (e != null && Phone.Shown(e) ? "shown" : "hidden");
-		string Offline(string what, Element e) => State(what, e) + (Phone.Shown(e) ? " (" + e.FindByName<Label>("NetwrkMsgLbl").Text + ")" : "");
-		Console.WriteLine(Offline("offline page", page.FindByName<Element>("OffLineMessage")));
-		Console.WriteLine(Offline("offline menu page", page.FindByName<Element>("OffLineMenuMessage")));
+		string State(string what, Element e, string message = null) =>
+			what + ": " + (e != null && Phone.Shown(e) ? "shown" + (message == null ? "" : " (" + e.FindByName<Label>(message).Text + ")") : "hidden");
+		Console.WriteLine(State("offline page", page.FindByName<Element>("OffLineMessage"), "NetwrkMsgLbl"));
+		Console.WriteLine(State("offline menu page", page.FindByName<Element>("OffLineMenuMessage"), "NetwrkMsgLbl"));
 		Console.WriteLine(State("loader", page.FindByName<Element>("LoadingScreen")));
 		Console.WriteLine(State("update popup", page.FindByName<Element>("PopupForceUpdate")));
 		Console.WriteLine(State("more view", page.moreGrid));
