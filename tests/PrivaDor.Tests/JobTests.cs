@@ -182,6 +182,8 @@ namespace PrivaDor.Tests
 			Do(() => Phone.PageMessage(Message("OpenInApp", "https://orders.example/menu")));
 			Do(() => Phone.PageMessage(Message("StoreUrl", "https://maps.example/store/1")));
 			Assert.Contains("https://maps.example/store/1", Phone.Opened);
+			Do(() => Phone.PageMessage(Message("StoreUrl", "not a url")));
+			Assert.Single(Phone.Opened);
 			Do(() => Phone.PageMessage(Message("complete_registration", "email")));
 			Do(() => Phone.PageMessage(Message("customEvent", "viewed_menu")));
 			var item = new { contentData = "Bucket", contentId = "b1", contentType = "product", currency = "PHP", Price = "99" };

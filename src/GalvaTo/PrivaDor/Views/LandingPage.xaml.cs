@@ -271,10 +271,10 @@ namespace PrivaDor.Views
 							{
 								if (value != null)
 								{
-									var mapUrl = value.Value.ToString();
+									var mapUrl = new Uri(value.Value.ToString());
 									Device.BeginInvokeOnMainThread(() =>
 									{
-										Device.OpenUri(new Uri(mapUrl));
+										Device.OpenUri(mapUrl);
 									});
 								}
 							}
@@ -899,12 +899,14 @@ namespace PrivaDor.Views
 				vm.DealsIcon = "coupon_active.png";
 				vm.CartFooterIcon = "tracking_normal.png";
 				vm.AccountIcon = "account_normal.png";
+				vm.MoreIcon = "more_normal.png";
 
 				vm.IsCartDataVisible = true;
 				vm.MenuLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
 				vm.CartFooterLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
 				vm.DealsLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldBlack"];
 				vm.AccountLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
+				vm.MoreLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
 
 				isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
 				if (!isOnline)
@@ -990,6 +992,7 @@ namespace PrivaDor.Views
 					var alertTask = Xamarin.Forms.Application.Current?.MainPage?.DisplayAlert($"{permission} Permission", "TORMENEX would like to use your current location to identify the closest store to your location. Please turn on your phone’s location. Thank you!", "Settings", "Maybe Later");
 					if (alertTask == null)
 					{
+						App.IsLocationPopUpOn = false;
 						return false;
 					}
 					if (await alertTask)
@@ -1012,6 +1015,7 @@ namespace PrivaDor.Views
 					var alertTask = Xamarin.Forms.Application.Current?.MainPage?.DisplayAlert($"{permission} Permission", "TORMENEX would like to use your current location to identify the closest store to your location.", "Settings", "Maybe Later");
 					if (alertTask == null)
 					{
+						App.IsLocationPopUpOn = false;
 						return false;
 					}
 					if (await alertTask)
@@ -1019,6 +1023,7 @@ namespace PrivaDor.Views
 						App.IsLocationPopUpOn = false;
 						CrossPermissions.Current.OpenAppSettings();
 					}
+					App.IsLocationPopUpOn = false;
 					return false;
 				}
 			}
@@ -1114,6 +1119,7 @@ namespace PrivaDor.Views
 				}
 					
 				App.isBackPressed = true;
+				App.count = 0;
 
 				if (moreGrid.IsVisible == true)
 				{
@@ -1131,11 +1137,13 @@ namespace PrivaDor.Views
 				if (Convert.ToString(App.stack_NavStack.Peek()).Contains("order-tracking"))
 				{
 					vm.MenuIcon = "menu_normal.png";
+					vm.DealsIcon = "coupon_normal.png";
 					vm.CartFooterIcon = "tracking_active.png";
 					vm.AccountIcon = "account_normal.png";
 					vm.MoreIcon = "more_normal.png";
 					vm.CartFooterLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldBlack"];
 					vm.MenuLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
+					vm.DealsLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
 					vm.AccountLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
 					vm.MoreLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
 					topvalue = Convert.ToString(App.stack_NavStack.Peek());
@@ -1144,11 +1152,13 @@ namespace PrivaDor.Views
 				else if (Convert.ToString(App.stack_NavStack.Peek()).Contains("myaccount"))
 				{
 					vm.MenuIcon = "menu_normal.png";
+					vm.DealsIcon = "coupon_normal.png";
 					vm.CartFooterIcon = "tracking_normal.png";
 					vm.AccountIcon = "account_active.png";
 					vm.MoreIcon = "more_normal.png";
 					vm.MenuLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
 					vm.CartFooterLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
+					vm.DealsLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
 					vm.AccountLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldBlack"];
 					vm.MoreLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
 					topvalue = Convert.ToString(App.stack_NavStack.Peek());
@@ -1164,6 +1174,7 @@ namespace PrivaDor.Views
 					vm.IsCartDataVisible = true;
 					vm.MenuLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldBlack"];
 					vm.CartFooterLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
+					vm.DealsLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
 					vm.AccountLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
 					vm.MoreLblStyle = (Style)App.Current.Resources["FontFooterLabelBoldGrey"];
 					if (topvalue == "")
