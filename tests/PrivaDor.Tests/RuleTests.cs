@@ -1,11 +1,16 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
+using System.Web;
 using Android.Preferences;
 using Newtonsoft.Json.Linq;
 using PrivaDor.CommonHelper;
+using PrivaDor.DAL;
 using PrivaDor.DAL.Tables;
+using PrivaDor.Manager;
 using PrivaDor.Models;
 using PrivaDor.Utilities;
 using Stubs;
@@ -20,6 +25,12 @@ namespace PrivaDor.Tests
 		static bool RatingShown() => Phone.Dialogs.Any(d => d.Rate != null);
 
 		static int Count(string line) => Phone.Log.Count(l => l == line);
+
+		class MenuService : IDataService
+		{
+			public Task<string> GetAsync(Uri uriValue) => Task.FromResult("menu of " + uriValue.AbsolutePath);
+			public Task<bool> PostAsync(Uri uriValue, HttpContent content) => Task.FromResult(true);
+		}
 
 		[Fact]
 		public void RatingPrompt_OnTheFirstPurchase_EveryFifth_AndAfter180Days()
@@ -62,6 +73,9 @@ namespace PrivaDor.Tests
 			int errors = Phone.Log.Count(l => l.StartsWith("crashlytics: "));
 			Assert.Null(await manager.GetVersionFromService(Api.BaseUrl + "/api/unknown"));
 			Assert.Equal(errors + 1, Phone.Log.Count(l => l.StartsWith("crashlytics: ")));
+			Assert.Equal("menu of /api/menu", await new GetMenuManager(new MenuService()).GetDataFromService());
+			Assert.True(await new DataService().PostAsync(new Uri(Constants.AuthTokenPostUrl), new StringContent("{}")));
+			Assert.False(await new DataService().PostAsync(new Uri(Api.BaseUrl + "/api/unknown"), new StringContent("{}")));
 			Api.Dispose();
 			await manager.SendTokenDataToService("token-1");
 			Assert.Equal(errors + 2, Phone.Log.Count(l => l.StartsWith("crashlytics: ")));
@@ -82,6 +96,9 @@ namespace PrivaDor.Tests
 			Assert.Equal("Ben", Assert.Single(db.RetrieveUserDetails()).Name);
 			db.DeleteUserDetails();
 			Assert.Empty(db.RetrieveUserDetails());
+			db.SaveMenu(new MenuList { MenuItems = "Bucket" });
+			db.SaveMenu(new MenuList { MenuItems = "Burger" });
+			Assert.Equal("Burger", Assert.Single(db.GetAllMenus()).MenuItems);
 			db.SaveNotificationPermission(new NotificationPermission { HasAllowedNotification = false });
 			Assert.False(Assert.Single(db.GetNotificationPermission()).HasAllowedNotification);
 		}

@@ -95,7 +95,7 @@ namespace PrivaDor.DAL
                                 Console.WriteLine("dataservice response1:" + postResponse);
                             }
                         }
-                        return true;
+                        return response.IsSuccessStatusCode;
                     }
                     catch (Exception ex)
                     {

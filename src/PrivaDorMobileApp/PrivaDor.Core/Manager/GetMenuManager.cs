@@ -53,7 +53,7 @@ namespace PrivaDor.Manager
                 Utility.SaveTextAsync("--GetMenuManager GetDataFromService()--" + Constants.ServiceBaseUrl + Utility.ConvertToLocaleDateTimeWithMilliseconds(DateTime.Now).ToString());
                 content = await _dataService.GetAsync(new Uri(Constants.ServiceBaseUrl));
                 Utility.SaveTextAsync("--GetMenuManager content for "+ Constants.ServiceBaseUrl + "--" + content + Utility.ConvertToLocaleDateTimeWithMilliseconds(DateTime.Now).ToString());
-                return null;
+                return content;
             }
             catch (Exception e)
             {

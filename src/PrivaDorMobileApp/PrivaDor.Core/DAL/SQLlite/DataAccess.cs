@@ -26,6 +26,7 @@ namespace PrivaDor.DAL.SQLlite
 
             if (menuLst != null && menuLst.Count > 0)
             {
+                menus.Id = menuLst[0].Id;
                 return dbConn.Update(menus);
             }
             return dbConn.Insert(menus);
