@@ -18,6 +18,7 @@ namespace Android.App
 		protected virtual void OnCreate(Bundle savedInstanceState) { }
 		protected virtual void OnStart() { }
 		protected virtual void OnStop() { }
+		protected virtual void OnDestroy() { }
 		protected virtual void OnNewIntent(Intent intent) { }
 		public virtual void OnBackPressed() => Finish();
 		public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Permission[] grantResults) { }
@@ -41,7 +42,7 @@ namespace Android.App
 		public void Finish()
 		{
 			OnStop();
-			Droid.Receivers.RemoveAll(r => r.Item1 == this);
+			OnDestroy();
 			if (Phone.Current == this) Phone.Current = null;
 			Phone.Record("activity finished");
 		}
@@ -158,6 +159,7 @@ namespace Android.Content
 		public void StartActivity(Intent intent) => Phone.Open(intent.ToString());
 
 		public void RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) => Droid.Receivers.Add(Tuple.Create(this, receiver, filter));
+		public void UnregisterReceiver(BroadcastReceiver receiver) => Droid.Receivers.RemoveAll(r => r.Item1 == this && r.Item2 == receiver);
 	}
 
 	public class ContentResolver : Java.Lang.Object

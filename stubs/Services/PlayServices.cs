@@ -92,6 +92,7 @@ namespace Android.Gms.Common.Apis
 		}
 
 		public void Connect() => Phone.Record("play services: connected");
+		public void Disconnect() => Phone.Record("play services: disconnected");
 
 		public class Builder : Java.Lang.Object
 		{

@@ -23,7 +23,7 @@ namespace PrivaDor.Tests
 			Launch();
 			var load = Phone.Log.Single(l => l.StartsWith("webview: load https://orders.example/NavigateToMobileApp?appurl="));
 			Assert.EndsWith(" {AuthorizationToken=}", load);
-			var info = JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(load.Split("appurl=")[1].Split(' ')[0])));
+			var info = JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(Uri.UnescapeDataString(load.Split("appurl=")[1].Split(' ')[0]))));
 			Assert.Equal("Android", (string)info["DeviceType"]);
 			Assert.Equal("1.0", (string)info["AppVersion"]);
 			Assert.True(Logged("analytics: AppLaunched {Price=1}"));
@@ -67,10 +67,10 @@ namespace PrivaDor.Tests
 		[Fact]
 		public void NotificationTap_OpensItsPage_AtLaunchAndWhileRunning()
 		{
-			Launch(Notification("https://orders.example/order-tracking/42"));
-			Assert.Equal("https://orders.example/order-tracking/42", Url);
-			Do(() => Phone.NewIntent(Notification("https://orders.example/order-tracking/43")));
-			Assert.True(Logged("webview: load https://orders.example/order-tracking/43 {AuthorizationToken=}"));
+			Launch(Notification("https://orders.example/order-tracking/42?tab={1}"));
+			Assert.Equal("https://orders.example/order-tracking/42?tab={1}", Url);
+			Do(() => Phone.NewIntent(Notification("https://orders.example/order-tracking/43?items=1,2")));
+			Assert.True(Logged("webview: load https://orders.example/order-tracking/43?items=1,2 {AuthorizationToken=}"));
 			Assert.Equal("TRACKING", Highlighted);
 		}
 

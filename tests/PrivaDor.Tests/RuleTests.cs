@@ -57,6 +57,8 @@ namespace PrivaDor.Tests
 			Started();
 			Api.LatestVersion = "1.1";
 			Assert.True(await Utility.IsNewVersionAvailable());
+			Api.LatestVersion = "1.0.1";
+			Assert.True(await Utility.IsNewVersionAvailable());
 			Api.LatestVersion = "1.0";
 			Assert.False(await Utility.IsNewVersionAvailable());
 			Api.LatestVersion = "0.9";
@@ -108,17 +110,23 @@ namespace PrivaDor.Tests
 		{
 			Launch();
 			App.FireBaseIdValue = "token-1";
-			var url = Utility.CreateNavigationUrl("2", "https://orders.example/order-tracking/1", "9");
+			var url = Utility.CreateNavigationUrl("2", "https://orders.example/order-tracking/1?tab={1}&from=push", "9");
 			Assert.StartsWith("https://orders.example/notification-redirect?appurl=", url);
-			Assert.EndsWith("&pnType=2&returnUrl=https://orders.example/order-tracking/1&multicastId=9", url);
+			var query = HttpUtility.ParseQueryString(new Uri(url).Query);
+			Assert.Equal(new[] { "2", "https://orders.example/order-tracking/1?tab={1}&from=push", "9" }, new[] { query["pnType"], query["returnUrl"], query["multicastId"] });
 			var deepLink = Utility.CreateNavigationUrl(deelinkParam: "promo=5");
 			Assert.EndsWith("&promo=5", deepLink);
 			Assert.DoesNotContain("pnType", deepLink);
-			var info = JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(url.Split("appurl=")[1].Split('&')[0])));
+			var info = JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(query["appurl"])));
 			Assert.Equal("token-1", (string)info["FirebaseToken"]);
 			Assert.Equal("1.0", (string)info["AppVersion"]);
 			Assert.Equal("Android", (string)info["DeviceType"]);
 			Assert.Equal(16, ((string)info["DeviceId"]).Length);
+			var culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+			var march4 = new DateTime(2026, 3, 4, 10, 0, 0);
+			try { Assert.Equal(march4, Utility.ConvertToLocaleDateTime(march4)); }
+			finally { CultureInfo.CurrentCulture = culture; }
 		}
 
 		[Fact]

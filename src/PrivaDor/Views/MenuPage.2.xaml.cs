@@ -68,7 +68,7 @@ namespace PrivaDor.Views
                 if (url.Contains(Constants.SignOutUrl))
                 {
                     byte[] data = Utility.getDeviceInfo();
-                    url = $"{url}/{"?appurl="}{Convert.ToBase64String(data)}";
+                    url = $"{url}/{"?appurl="}{Uri.EscapeDataString(Convert.ToBase64String(data))}";
                 }
                 secondContentPage.webVw.CallNativeMethod($"{Constants.LandingPageUrl}{url}");
 

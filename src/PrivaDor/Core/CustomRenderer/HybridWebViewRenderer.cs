@@ -107,7 +107,7 @@ namespace PrivaDor.Droid.CustomRenderer
                     webView.Settings.AllowFileAccess = true;
                     webView.Settings.SetGeolocationEnabled(true);
                     webView.Settings.SetSupportZoom(false);
-                    webView.Settings.SetAppCachePath("/data/data/" + Context.CacheDir.Path + "/cache");
+                    webView.Settings.SetAppCachePath(Context.CacheDir.Path);
 
                     webView.OverScrollMode = OverScrollMode.Never;
                     string agent = webView.Settings.UserAgentString;
@@ -143,9 +143,9 @@ namespace PrivaDor.Droid.CustomRenderer
                     Dictionary<string, string> headers = new Dictionary<string, string>();
                     headers.Add("AuthorizationToken", App.AuthToken);
 
-                    Control.LoadUrl(string.Format(Element.Uri), headers);
+                    Control.LoadUrl(Element.Uri, headers);
 
-                    Utility.SaveTextAsync("--HybridWebViewRenderer e.NewElement--" + string.Format(Element.Uri) + "--" + Utility.ConvertToLocaleDateTimeWithMilliseconds(DateTime.Now));
+                    Utility.SaveTextAsync("--HybridWebViewRenderer e.NewElement--" + Element.Uri + "--" + Utility.ConvertToLocaleDateTimeWithMilliseconds(DateTime.Now));
 
                     InjectJS(JavaScriptFunction);
 
@@ -227,7 +227,7 @@ namespace PrivaDor.Droid.CustomRenderer
                 {
                     Utility.SaveTextAsync("--HybridWebViewRenderer--In GoBack()--" + Utility.ConvertToLocaleDateTimeWithMilliseconds(DateTime.Now));
 
-                    if (Control.Url.Contains(Constants.HomeUrl))
+                    if (Control.Url?.Contains(Constants.HomeUrl) == true)
                     {
                         count = count + 1;
                         if (count == 1)
@@ -239,7 +239,7 @@ namespace PrivaDor.Droid.CustomRenderer
                             Android.OS.Process.KillProcess(Android.OS.Process.MyPid());
                         }
                     }
-                    else if (Control.Url.Contains(Constants.MenuUrl) && !Control.Url.Contains("/menu/"))
+                    else if (Control.Url?.Contains(Constants.MenuUrl) == true && !Control.Url.Contains("/menu/"))
                     {
                         count = count + 1;
                         if (count == 1)
@@ -271,7 +271,7 @@ namespace PrivaDor.Droid.CustomRenderer
                 }
                   else if (eventType.ToString().Contains(Constants.PushNotification))
                   {
-                  string[] notificationType = eventType.ToString().Split(',');
+                  string[] notificationType = eventType.ToString().Split(new[] { ',' }, 2);
 
                   Dictionary<string, string> headers = new Dictionary<string, string>();
                   headers.Add("AuthorizationToken", App.AuthToken);
@@ -286,6 +286,7 @@ namespace PrivaDor.Droid.CustomRenderer
 
                 else
                 {
+                    count = 0;
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         Utility.SaveTextAsync("--HybridWebViewRenderer--In BeginInvokeOnMainThread()--" + eventType.ToString() + "--" + Utility.ConvertToLocaleDateTimeWithMilliseconds(DateTime.Now));

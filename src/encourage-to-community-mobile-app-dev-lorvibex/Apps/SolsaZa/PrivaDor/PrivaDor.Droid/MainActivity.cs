@@ -134,6 +134,7 @@ namespace PrivaDor.Droid
                 App.IsFacebookAvailable = IsAppInstalled("com.facebook.katana");
                 Droid.Utility.NetworkReceiver receiver = new Droid.Utility.NetworkReceiver();
                 RegisterReceiver(receiver, new IntentFilter("android.net.conn.CONNECTIVITY_CHANGE"));
+                broadcastReceiver = receiver;
 
                 if (Intent.Extras != null)
                 {
@@ -415,6 +416,7 @@ namespace PrivaDor.Droid
                 builder.SetAlwaysShow(true);
                 var result = await LocationServices.SettingsApi.CheckLocationSettingsAsync(googleApiClient, builder.Build());
                 await HandleResult(result);
+                googleApiClient.Disconnect();
             }
         }
 
@@ -506,6 +508,12 @@ namespace PrivaDor.Droid
         protected override void OnStop()
         {
             base.OnStop();
+        }
+
+        protected override void OnDestroy()
+        {
+            UnregisterReceiver(broadcastReceiver);
+            base.OnDestroy();
         }
     }
 }

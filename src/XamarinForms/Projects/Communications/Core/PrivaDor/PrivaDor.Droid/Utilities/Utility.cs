@@ -34,8 +34,9 @@ namespace PrivaDor.Utilities
             try
             {
                 var OsType = "Android";
-                double version = 0;
-                version = Convert.ToDouble(App.AppVersion);
+                Version ToVersion(string value) => new Version(value.Contains(".") ? value : value + ".0");
+                Version version = null;
+                version = ToVersion(App.AppVersion);
                 Console.WriteLine("App version " + version.ToString());
                 var url = string.Format(Constants.ForceUpdateUrl, OsType);
                 var responseObject = await DependencyProvider.Instance.GetMenuManager.GetVersionFromService(url);
@@ -43,7 +44,7 @@ namespace PrivaDor.Utilities
                 {
                     OsVersion objOsType = JsonConvert.DeserializeObject<OsVersion>(responseObject.ToString());
                     Console.WriteLine("DB version " + objOsType.Version);
-                    if (version < Convert.ToDouble(objOsType?.Version))
+                    if (version < ToVersion(objOsType?.Version))
                     {
                         isAvailable = true;
                     }
@@ -51,7 +52,7 @@ namespace PrivaDor.Utilities
             }
             catch (System.Exception ex)
             {
-
+                LogErrorDetails(ex);
             }
             return isAvailable;
         }
@@ -75,7 +76,7 @@ namespace PrivaDor.Utilities
         {
             try
             {
-                return DateTime.Parse(date.ToString(), System.Globalization.CultureInfo.InvariantCulture);
+                return DateTime.Parse(date.ToString(System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -235,15 +236,15 @@ namespace PrivaDor.Utilities
             string redirectUrl = string.Empty;
             if (!string.IsNullOrWhiteSpace(deelinkParam))
             {
-                redirectUrl = string.Format(Constants.LandingPageUrl + "/" + Constants.PushNotificationRedirect
-                                + "?appurl=" + Convert.ToBase64String(getDeviceInfo()) + "&" + deelinkParam);
+                redirectUrl = Constants.LandingPageUrl + "/" + Constants.PushNotificationRedirect
+                                + "?appurl=" + Uri.EscapeDataString(Convert.ToBase64String(getDeviceInfo())) + "&" + deelinkParam;
             }
             else
             {
-                redirectUrl = string.Format(Constants.LandingPageUrl + "/" + Constants.PushNotificationRedirect
-                        + "?appurl=" + Convert.ToBase64String(getDeviceInfo()) + "&" + Constants.PnType
-                        + "=" + pnType + "&" + Constants.ReturnUrl + "="
-                        + returnUrl + "&" + Constants.MulticastId + "=" + multicastId);
+                redirectUrl = Constants.LandingPageUrl + "/" + Constants.PushNotificationRedirect
+                        + "?appurl=" + Uri.EscapeDataString(Convert.ToBase64String(getDeviceInfo())) + "&" + Constants.PnType
+                        + "=" + Uri.EscapeDataString(pnType) + "&" + Constants.ReturnUrl + "="
+                        + Uri.EscapeDataString(returnUrl) + "&" + Constants.MulticastId + "=" + Uri.EscapeDataString(multicastId);
 
             }
             SaveTextAsync("--Utility in CreateNavigationUrl()--" + redirectUrl + Utility.ConvertToLocaleDateTimeWithMilliseconds(DateTime.Now).ToString());

@@ -161,7 +161,7 @@ namespace PrivaDor.ViewModels
             try
             {
                 byte[] DeviceInfo = Utility.getDeviceInfo();
-                App.LinkBaseUrl = string.Format(Constants.LandingPageUrl + "/" + Constants.NavigateToMobileApp + "?appurl=" + Convert.ToBase64String(DeviceInfo));
+                App.LinkBaseUrl = string.Format(Constants.LandingPageUrl + "/" + Constants.NavigateToMobileApp + "?appurl=" + Uri.EscapeDataString(Convert.ToBase64String(DeviceInfo)));
                 Console.WriteLine("LinkBaseUrl :" + App.LinkBaseUrl);
             }
             catch (Exception ex)
