@@ -55,7 +55,7 @@ static class Program
 					case "link": Phone.NewIntent(new Intent(Intent.ActionView, Android.Net.Uri.Parse(arg))); break;
 					case "token": Phone.NewToken(arg); break;
 					case "press": Phone.Press(arg); break;
-					case "rate": Phone.Rate(int.Parse(arg)); break;
+					case "rate": Phone.Rate(int.TryParse(arg, out int stars) ? stars : throw new InvalidOperationException("rate takes a number of stars")); break;
 					case "grant": Phone.Answer(true); break;
 					case "deny": Phone.Answer(false); break;
 					case "show": Show(); break;
