@@ -282,7 +282,7 @@ namespace PrivaDor.Droid
             if (!string.IsNullOrEmpty(firstLaunchDate))
             {
                 DateTime dt = DateTime.Parse(firstLaunchDate);
-                diff = GetTimeDiffInSeconds(dt);
+                diff = GetTimeDiffInMilliseconds(dt);
             }
 
             if (firstOrderCounter == 0)
@@ -306,7 +306,7 @@ namespace PrivaDor.Droid
             editor.Commit();
         }
 
-        public long GetTimeDiffInSeconds(DateTime startTimer)
+        public long GetTimeDiffInMilliseconds(DateTime startTimer)
         {
             try
             {
@@ -455,7 +455,7 @@ namespace PrivaDor.Droid
             {
                 if (resultCode == Result.Ok)
                 {
-                    var stuff = data.GetStringExtra("result");
+                    var result = data.GetStringExtra("result");
                 }
             }
             else if (requestCode == FILECHOOSER_RESULTCODE && UploadMessage != null)

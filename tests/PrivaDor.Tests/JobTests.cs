@@ -113,7 +113,7 @@ namespace PrivaDor.Tests
 			Assert.Equal(Constants.MyAccountUrl, Url);
 			Assert.Equal("ACCOUNT", Highlighted);
 			Do(() => Phone.Tap("HOME"));
-			Assert.Equal(Constants.newmenupageurl, Url);
+			Assert.Equal(Constants.NewMenuPageUrl, Url);
 			Assert.Equal("HOME", Highlighted);
 			Do(() => Phone.Tap("MORE"));
 			Assert.True(Phone.Shown(Page.moreGrid));
@@ -128,7 +128,7 @@ namespace PrivaDor.Tests
 			Do(() => Phone.Tap("MORE"));
 			Assert.Equal("1.0", ((Label)Phone.Find("BuildVersionNumber")).Text);
 			Do(() => Phone.Tap("FAQ"));
-			Assert.Equal(Constants.faQurl, Url);
+			Assert.Equal(Constants.FaqUrl, Url);
 			Assert.False(Phone.Shown(Page.moreGrid));
 			Assert.True(Phone.Shown(Page.webVw));
 		}

@@ -8,7 +8,7 @@ namespace PrivaDor.CommonHelper
         public const string LandingPageUrl = "https://orders.example";
         public const string HomeUrl = "https://orders.example/home";
         public const string MenuUrl = "https://orders.example/menu";
-        public const string newmenupageurl = "https://orders.example/menu";
+        public const string NewMenuPageUrl = "https://orders.example/menu";
         public const string OrderTrackerUrl = "https://orders.example/order-tracking";
         public const string MyAccountUrl = "https://orders.example/myaccount";
         public const string CouponUrl = "https://orders.example/deals";
@@ -44,7 +44,7 @@ namespace PrivaDor.CommonHelper
         public const string FranchisingUrl = "https://orders.example/franchising";
         public const string PartyPackageUrl = "https://orders.example/party-packages";
         public const string SendFeedbackUrl = "https://orders.example/feedback";
-        public const string faQurl = "https://orders.example/faq";
+        public const string FaqUrl = "https://orders.example/faq";
         public const string DisclaimerUrl = "https://orders.example/disclaimer";
         public const string TermsAndConditionsUrl = "https://orders.example/terms-and-conditions";
         public const string PrivacyPolicyMenuUrl = "https://orders.example/privacy-policy";

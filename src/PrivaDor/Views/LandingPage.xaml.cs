@@ -829,12 +829,12 @@ namespace PrivaDor.Views
 
 					if (App.IsLinkFromPushNotification == true)
 					{
-						hybridWebView.Uri = Constants.newmenupageurl;
+						hybridWebView.Uri = Constants.NewMenuPageUrl;
 						hybridWebView.CallNativeMethod(hybridWebView.Uri);
 					}
 					else
 					{
-						hybridWebView.CallNativeMethod(Constants.newmenupageurl);
+						hybridWebView.CallNativeMethod(Constants.NewMenuPageUrl);
 					}
 				}
 			}

@@ -14,10 +14,10 @@ namespace PrivaDor.Views
             isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
             if (!isOnline)
             {
-                var landingPage = Application.Current.MainPage as NavigationPage;
-                var secondContentPage = landingPage.CurrentPage as LandingPage;
+                var navigationPage = Application.Current.MainPage as NavigationPage;
+                var landingPage = navigationPage.CurrentPage as LandingPage;
                 MessagingCenter.Send("Y", "ShowOffLineScreen");
-                secondContentPage.menuGrid.IsVisible = false;
+                landingPage.menuGrid.IsVisible = false;
                 return;
             }
 
@@ -33,10 +33,10 @@ namespace PrivaDor.Views
             isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
             if (!isOnline)
             {
-                var landingPage = Application.Current.MainPage as NavigationPage;
-                var secondContentPage = landingPage.CurrentPage as LandingPage;
+                var navigationPage = Application.Current.MainPage as NavigationPage;
+                var landingPage = navigationPage.CurrentPage as LandingPage;
                 MessagingCenter.Send("Y", "ShowOffLineScreen");
-                secondContentPage.menuGrid.IsVisible = false;
+                landingPage.menuGrid.IsVisible = false;
                 return;
             }
 
@@ -56,12 +56,12 @@ namespace PrivaDor.Views
 
         public void CallWebViewNativeMethod(string url)
         {
-            var landingPage = Application.Current.MainPage as NavigationPage;
-            var secondContentPage = landingPage.CurrentPage as LandingPage;
+            var navigationPage = Application.Current.MainPage as NavigationPage;
+            var landingPage = navigationPage.CurrentPage as LandingPage;
 
             if (url.ToLower().Contains("http"))
             {
-                secondContentPage.webVw.CallNativeMethod(url);
+                landingPage.webVw.CallNativeMethod(url);
             }
             else
             {
@@ -70,24 +70,24 @@ namespace PrivaDor.Views
                     byte[] data = Utility.getDeviceInfo();
                     url = $"{url}/{"?appurl="}{Uri.EscapeDataString(Convert.ToBase64String(data))}";
                 }
-                secondContentPage.webVw.CallNativeMethod($"{Constants.LandingPageUrl}{url}");
+                landingPage.webVw.CallNativeMethod($"{Constants.LandingPageUrl}{url}");
 
                 if (url.Contains(Constants.SignOutUrl))
                 {
-                    secondContentPage.webVw.CallNativeMethod("ClearCache");
+                    landingPage.webVw.CallNativeMethod("ClearCache");
                 }
                 
             }
             
-            secondContentPage.menuGrid.IsVisible = false;
+            landingPage.menuGrid.IsVisible = false;
         }
 
         public void ClearCache()
         {
-            var landingPage = Application.Current.MainPage as NavigationPage;
-            var secondContentPage = landingPage.CurrentPage as LandingPage;
-            secondContentPage.webVw.CallNativeMethod("ClearCache");
-            secondContentPage.menuGrid.IsVisible = false;
+            var navigationPage = Application.Current.MainPage as NavigationPage;
+            var landingPage = navigationPage.CurrentPage as LandingPage;
+            landingPage.webVw.CallNativeMethod("ClearCache");
+            landingPage.menuGrid.IsVisible = false;
         }
     }
 }

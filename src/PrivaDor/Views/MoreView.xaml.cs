@@ -20,12 +20,12 @@ namespace PrivaDor.Views
         
         void WhoweareTapped(object sender, EventArgs e)
         {
-            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            LandingPage landingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
             isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
             if (!isOnline)
             {
                 MessagingCenter.Send("Y", "ShowOffLineScreen");
-                leadingPage.menuGrid.IsVisible = false;
+                landingPage.menuGrid.IsVisible = false;
                 return;
             }
             TranslateTo(-App.ScreenWidth, TranslationY, 250);
@@ -33,12 +33,12 @@ namespace PrivaDor.Views
         }
         void FindaTORMENEXTapped(object sender, EventArgs e)
         {
-            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            LandingPage landingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
             isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
             if (!isOnline)
             {
                 MessagingCenter.Send("Y", "ShowOffLineScreen");
-                leadingPage.menuGrid.IsVisible = false;
+                landingPage.menuGrid.IsVisible = false;
                 return;
             }
             TranslateTo(-App.ScreenWidth, TranslationY, 250);
@@ -46,12 +46,12 @@ namespace PrivaDor.Views
         }
         void CareersTapped(object sender, EventArgs e)
         {
-            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            LandingPage landingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
             isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
             if (!isOnline)
             {
                 MessagingCenter.Send("Y", "ShowOffLineScreen");
-                leadingPage.menuGrid.IsVisible = false;
+                landingPage.menuGrid.IsVisible = false;
                 return;
             }
             TranslateTo(-App.ScreenWidth, TranslationY, 250);
@@ -59,12 +59,12 @@ namespace PrivaDor.Views
         }
         void FranchisingTapped(object sender, EventArgs e)
         {
-            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            LandingPage landingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
             isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
             if (!isOnline)
             {
                 MessagingCenter.Send("Y", "ShowOffLineScreen");
-                leadingPage.menuGrid.IsVisible = false;
+                landingPage.menuGrid.IsVisible = false;
                 return;
             }
             TranslateTo(-App.ScreenWidth, TranslationY, 250);
@@ -72,12 +72,12 @@ namespace PrivaDor.Views
         }
         void PartyPackageTapped(object sender, EventArgs e)
         {
-            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            LandingPage landingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
             isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
             if (!isOnline)
             {
                 MessagingCenter.Send("Y", "ShowOffLineScreen");
-                leadingPage.menuGrid.IsVisible = false;
+                landingPage.menuGrid.IsVisible = false;
                 return;
             }
             TranslateTo(-App.ScreenWidth, TranslationY, 250);
@@ -85,12 +85,12 @@ namespace PrivaDor.Views
         }
         void SendFeedbackTapped(object sender, EventArgs e)
         {
-            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            LandingPage landingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
             isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
             if (!isOnline)
             {
                 MessagingCenter.Send("Y", "ShowOffLineScreen");
-                leadingPage.menuGrid.IsVisible = false;
+                landingPage.menuGrid.IsVisible = false;
                 return;
             }
             TranslateTo(-App.ScreenWidth, TranslationY, 250);
@@ -98,25 +98,25 @@ namespace PrivaDor.Views
         }
         void FaqTapped(object sender, EventArgs e)
         {
-            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            LandingPage landingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
             isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
             if (!isOnline)
             {
                 MessagingCenter.Send("Y", "ShowOffLineScreen");
-                leadingPage.menuGrid.IsVisible = false;
+                landingPage.menuGrid.IsVisible = false;
                 return;
             }
             TranslateTo(-App.ScreenWidth, TranslationY, 250);
-            CallWebViewNativeMethod(Constants.faQurl);
+            CallWebViewNativeMethod(Constants.FaqUrl);
         }
         void DisclaimerTapped(object sender, EventArgs e)
         {
-            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            LandingPage landingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
             isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
             if (!isOnline)
             {
                 MessagingCenter.Send("Y", "ShowOffLineScreen");
-                leadingPage.menuGrid.IsVisible = false;
+                landingPage.menuGrid.IsVisible = false;
                 return;
             }
             TranslateTo(-App.ScreenWidth, TranslationY, 250);
@@ -124,12 +124,12 @@ namespace PrivaDor.Views
         }
         void TermsTapped(object sender, EventArgs e)
         {
-            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            LandingPage landingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
             isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
             if (!isOnline)
             {
                 MessagingCenter.Send("Y", "ShowOffLineScreen");
-                leadingPage.menuGrid.IsVisible = false;
+                landingPage.menuGrid.IsVisible = false;
                 return;
             }
             TranslateTo(-App.ScreenWidth, TranslationY, 250);
@@ -137,12 +137,12 @@ namespace PrivaDor.Views
         }
         void PrivacyPolicyTapped(object sender, EventArgs e)
         {
-            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            LandingPage landingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
             isOnline = DependencyService.Get<IDeviceState>().isNetworkReachable();
             if (!isOnline)
             {
                 MessagingCenter.Send("Y", "ShowOffLineScreen");
-                leadingPage.menuGrid.IsVisible = false;
+                landingPage.menuGrid.IsVisible = false;
                 return;
             }
             TranslateTo(-App.ScreenWidth, TranslationY, 250);
@@ -151,28 +151,28 @@ namespace PrivaDor.Views
 
         public void CallWebViewNativeMethod(string url)
         {
-            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            LandingPage landingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
             if (url.ToLower().Contains("http"))
             {
                 if (App.IsLinkFromPushNotification)
                 {
-                    leadingPage.webVw.Uri = url;
+                    landingPage.webVw.Uri = url;
                     MessagingCenter.Send("N", "ShowOffLineScreen");
                 }
                 else
                 {
-                    leadingPage.webVw.CallNativeMethod(url);
+                    landingPage.webVw.CallNativeMethod(url);
                 }
 
             }
-            leadingPage.moreGrid.IsVisible = false;
+            landingPage.moreGrid.IsVisible = false;
         }
 
         public void ClearCache()
         {
-            LandingPage leadingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
-            leadingPage.webVw.CallNativeMethod("ClearCache");
-            leadingPage.moreGrid.IsVisible = false;
+            LandingPage landingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
+            landingPage.webVw.CallNativeMethod("ClearCache");
+            landingPage.moreGrid.IsVisible = false;
         }
 
     }
