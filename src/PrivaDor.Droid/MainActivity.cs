@@ -74,7 +74,7 @@ namespace PrivaDor.Droid
 
         protected bool shouldAskPermissions()
         {
-            return ((int)Build.VERSION.SdkInt > 22);
+            return Build.VERSION.SdkInt > BuildVersionCodes.LollipopMr1;
         }
 
         public App _app;
@@ -96,7 +96,7 @@ namespace PrivaDor.Droid
             shouldAskPermissions();
             try
             {
-                if ((int)Build.VERSION.SdkInt > 28)
+                if (Build.VERSION.SdkInt > BuildVersionCodes.P)
                 {
                     this.RegisterActivityLifecycleCallbacks(new Com.Appboy.AppboyLifecycleCallbackListener());
                 }
@@ -147,7 +147,7 @@ namespace PrivaDor.Droid
                             App.NotificationData.Type = Intent.GetStringExtra(Constants.PnType) ?? "0";
                             App.NotificationData.ReturnUrl = Intent.GetStringExtra(Constants.ReturnUrl) ?? string.Empty;
                             App.NotificationData.MulticastId = Intent.GetStringExtra(Constants.MulticastId) ?? string.Empty;
-                            App.NavigationParam = (Utilities.Utility.CreateNavigationUrl(App.NotificationData.Type, App.NotificationData.ReturnUrl, App.NotificationData.MulticastId, ""));
+                            App.NavigationParam = Utilities.Utility.CreateNavigationUrl(App.NotificationData.Type, App.NotificationData.ReturnUrl, App.NotificationData.MulticastId, "");
                             MessagingCenter.Send(App.NavigationParam, "PushNotificationClick");
                             break;
                         }
@@ -226,9 +226,9 @@ namespace PrivaDor.Droid
             });
 
             alert.SetView(content);
-            alert.SetButton("Remind me Later", (EventHandler<DialogClickEventArgs>)((senderAlert, args) =>
+            alert.SetButton("Remind me Later", (senderAlert, args) =>
             {
-            }));
+            });
             alert.Show();
             alert.SetCancelable(false);
         }
@@ -278,7 +278,7 @@ namespace PrivaDor.Droid
             int firstOrderCounter = prefs.GetInt("First_App_Order", 0);
             string firstLaunchDate = prefs.GetString("FirstLaunchDate", string.Empty);
             long diff = 0;
-            long timeout = System.Convert.ToInt64("15552000000");
+            long timeout = 15552000000;
             if (!string.IsNullOrEmpty(firstLaunchDate))
             {
                 DateTime dt = DateTime.Parse(firstLaunchDate);
@@ -390,7 +390,7 @@ namespace PrivaDor.Droid
         {
             if (requestCode.Equals(MY_PERMISSIONS_REQUEST_LOCATION))
             {
-                if (grantResults.Length > 0 && grantResults[0] == (int)Android.Content.PM.Permission.Granted)
+                if (grantResults.Length > 0 && grantResults[0] == Android.Content.PM.Permission.Granted)
                 {
                     if (ContextCompat.CheckSelfPermission(this, Manifest.Permission.AccessFineLocation) == (int)Android.Content.PM.Permission.Granted)
                     {

@@ -159,9 +159,7 @@ namespace PrivaDor
             if (!string.IsNullOrEmpty(App.NavigationParam))
             {
                 System.Console.WriteLine("navigateion param value:" + App.NavigationParam);
-                var mainPage = MainPage;
-
-                var navPage = mainPage as NavigationPage;
+                var navPage = MainPage as NavigationPage;
 
                 LandingPage landingpage = navPage.CurrentPage as LandingPage;
                 HybridWebView webView = landingpage.webVw;

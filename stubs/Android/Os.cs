@@ -27,6 +27,8 @@ namespace Android.OS
 	public enum BuildVersionCodes
 	{
 		Kitkat = 19,
+		Lollipop = 21,
+		LollipopMr1 = 22,
 		M = 23,
 		P = 28,
 		R = 30,

@@ -123,7 +123,7 @@ namespace PrivaDor.Droid.CustomRenderer
 
                     ////Code reference - http://stackoverflow.com/questions/19269652/hide-zoom-icons-except-zoom-in-out-of-android-webview
 
-                    webView.SetWebChromeClient((WebChromeClient)GetWebChromeClient());
+                    webView.SetWebChromeClient(GetWebChromeClient());
 
                     webView.LayoutParameters = new ViewGroup.LayoutParams(LayoutParams.MatchParent, LayoutParams.MatchParent);
                     webView.Focusable = true;
@@ -190,7 +190,7 @@ namespace PrivaDor.Droid.CustomRenderer
                 Intent chooserIntent = Intent.CreateChooser(i, "Choose image");
                 chooserIntent.PutExtra(Intent.ExtraInitialIntents, new Intent[] { captureIntent });
 
-                ((Activity)((MainActivity)contextAndroid)).StartActivityForResult(chooserIntent, FILECHOOSER_RESULTCODE);
+                ((MainActivity)contextAndroid).StartActivityForResult(chooserIntent, FILECHOOSER_RESULTCODE);
             });
         }
 

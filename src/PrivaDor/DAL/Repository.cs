@@ -16,9 +16,7 @@ namespace PrivaDor.DAL
         public UserData FetchUserDetails()
         {
             UserData data =null;
-            List<UserData> users;           
-
-            users = App.DAUtil.RetrieveUserDetails();
+            List<UserData> users = App.DAUtil.RetrieveUserDetails();
 
             if (users != null && users.Count > 0)
             {

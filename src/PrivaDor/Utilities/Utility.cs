@@ -35,8 +35,7 @@ namespace PrivaDor.Utilities
             {
                 var OsType = "Android";
                 Version ToVersion(string value) => new Version(value.Contains(".") ? value : value + ".0");
-                Version version = null;
-                version = ToVersion(App.AppVersion);
+                Version version = ToVersion(App.AppVersion);
                 Console.WriteLine("App version " + version.ToString());
                 var url = string.Format(Constants.ForceUpdateUrl, OsType);
                 var responseObject = await DependencyProvider.Instance.GetMenuManager.GetVersionFromService(url);
@@ -87,8 +86,7 @@ namespace PrivaDor.Utilities
         public static void SaveFireBaseDetails(string FireBaseId)
         {
             SaveTextAsync("--Utility in SaveFireBaseDetails--" + Utility.ConvertToLocaleDateTimeWithMilliseconds(DateTime.Now).ToString());
-            AuthTokenPostRequest fireBaseData = new AuthTokenPostRequest();
-            fireBaseData = GetAuthtokenPostRequest(FireBaseId);
+            AuthTokenPostRequest fireBaseData = GetAuthtokenPostRequest(FireBaseId);
             App.DAUtil.SaveFireBaseDetails(fireBaseData);
         }
 
@@ -130,29 +128,22 @@ namespace PrivaDor.Utilities
             SaveTextAsync("--Utility in GetAuthtokenPostRequest()--" + Utility.ConvertToLocaleDateTimeWithMilliseconds(DateTime.Now).ToString());
             AuthTokenPostRequest authTokenPostRequestObj = new AuthTokenPostRequest();
 
-            string mobileDeviceId = null;
-            string deviceType = "";
-
-            mobileDeviceId = Settings.Secure.GetString(global::Android.App.Application.Context.ContentResolver, Settings.Secure.AndroidId);
-            deviceType = "Android";
-
-            authTokenPostRequestObj.mobileDeviceId = mobileDeviceId;
+            authTokenPostRequestObj.mobileDeviceId = Settings.Secure.GetString(global::Android.App.Application.Context.ContentResolver, Settings.Secure.AndroidId);
             authTokenPostRequestObj.firebaseRegistrationId = token;
-            authTokenPostRequestObj.deviceType = deviceType;
+            authTokenPostRequestObj.deviceType = "Android";
 
-            return (authTokenPostRequestObj);
+            return authTokenPostRequestObj;
         }
 
         public static void DeleteAllAndroidCookies(string strUri, Context contextAndroid)
         {
             SaveTextAsync("--Utility in DeleteAllAndroidCookies() for Android--" + Utility.ConvertToLocaleDateTimeWithMilliseconds(DateTime.Now).ToString());
-            CookieContainer _cookieContainer = new CookieContainer();
             CookieManager cookieManager = CookieManager.Instance;
             string strCookie = cookieManager.GetCookie(strUri);
 
             if (cookieManager.HasCookies)
             {
-                if ((int)Build.VERSION.SdkInt >= 21)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
                 {
                     cookieManager.RemoveAllCookies(null);
                 }
@@ -201,8 +192,7 @@ namespace PrivaDor.Utilities
         {
             try
             {
-                List<NotificationPermission> prefflag = App.DAUtil.GetNotificationPermission();
-                return prefflag;
+                return App.DAUtil.GetNotificationPermission();
             }
             catch (System.Exception ex)
             {
@@ -299,7 +289,7 @@ namespace PrivaDor.Utilities
             eventValues.PutString(eventName, registrationMethod);
 
             var logger = AppEventsLogger.NewLogger(global::Android.App.Application.Context);
-            logger.LogEvent("fb_mobile_complete_registration", eventValues);
+            logger.LogEvent(eventName, eventValues);
         }
 
         public static void LogViewContentEvent(string contentData, string contentID, string contentType, string currency, double price)

@@ -101,9 +101,8 @@ namespace PrivaDor.ViewModels
         public string GetUserAuthToken()
         {
             Utility.SaveTextAsync("--MainPageViewModel.cs GetUserAuthToken()--" + Utility.ConvertToLocaleDateTimeWithMilliseconds(DateTime.Now).ToString());
-            string userToken = string.Empty;
             Models.UserData usrDetails = GetUserDetails();
-            userToken = usrDetails != null ? usrDetails.AuthToken : string.Empty;
+            string userToken = usrDetails != null ? usrDetails.AuthToken : string.Empty;
             if (userToken == string.Empty)
             {
                 SignInLblTxt = "SIGN IN";
@@ -161,7 +160,7 @@ namespace PrivaDor.ViewModels
             try
             {
                 byte[] DeviceInfo = Utility.getDeviceInfo();
-                App.LinkBaseUrl = string.Format(Constants.LandingPageUrl + "/" + Constants.NavigateToMobileApp + "?appurl=" + Uri.EscapeDataString(Convert.ToBase64String(DeviceInfo)));
+                App.LinkBaseUrl = Constants.LandingPageUrl + "/" + Constants.NavigateToMobileApp + "?appurl=" + Uri.EscapeDataString(Convert.ToBase64String(DeviceInfo));
                 Console.WriteLine("LinkBaseUrl :" + App.LinkBaseUrl);
             }
             catch (Exception ex)

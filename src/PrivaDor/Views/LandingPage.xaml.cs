@@ -406,7 +406,6 @@ namespace PrivaDor.Views
 		{
 			try
 			{
-				var isAuth = App.IsAuth;
 				App.IsAuth = true;
 				App.LoggedInUser = new UserData();
 				App.LoggedInUser.Name = name;
@@ -1064,8 +1063,6 @@ namespace PrivaDor.Views
 
 		private void Updateversion_clicked(object sender, EventArgs e)
 		{
-            string url = string.Empty;
-
             Device.OpenUri(new Uri("https://play.google.com/store/apps/details?id=com.tormenex.philippines"));
 
         }

@@ -74,7 +74,7 @@ namespace PrivaDor.Views
 
                 if (url.Contains(Constants.SignOutUrl))
                 {
-                    landingPage.webVw.CallNativeMethod("ClearCache");
+                    landingPage.webVw.CallNativeMethod(Constants.ClearCache);
                 }
                 
             }
@@ -86,7 +86,7 @@ namespace PrivaDor.Views
         {
             var navigationPage = Application.Current.MainPage as NavigationPage;
             var landingPage = navigationPage.CurrentPage as LandingPage;
-            landingPage.webVw.CallNativeMethod("ClearCache");
+            landingPage.webVw.CallNativeMethod(Constants.ClearCache);
             landingPage.menuGrid.IsVisible = false;
         }
     }

@@ -171,7 +171,7 @@ namespace PrivaDor.Views
         public void ClearCache()
         {
             LandingPage landingPage = ((NavigationPage)Application.Current.MainPage).CurrentPage as LandingPage;
-            landingPage.webVw.CallNativeMethod("ClearCache");
+            landingPage.webVw.CallNativeMethod(Constants.ClearCache);
             landingPage.moreGrid.IsVisible = false;
         }
 
