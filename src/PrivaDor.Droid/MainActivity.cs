@@ -132,9 +132,7 @@ namespace PrivaDor.Droid
                 AddOnSuccessListener(this, new AndroidActionSuccessListener())
                         .AddOnFailureListener(this, new AndroidActionFailureListener());
                 App.IsFacebookAvailable = IsAppInstalled("com.facebook.katana");
-                Droid.Utility.NetworkReceiver receiver = new Droid.Utility.NetworkReceiver();
-                RegisterReceiver(receiver, new IntentFilter("android.net.conn.CONNECTIVITY_CHANGE"));
-                broadcastReceiver = receiver;
+                RegisterReceiver(broadcastReceiver, new IntentFilter("android.net.conn.CONNECTIVITY_CHANGE"));
 
                 if (Intent.Extras != null)
                 {
